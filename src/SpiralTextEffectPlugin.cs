@@ -163,6 +163,12 @@ namespace SpiralTextEffect {
       Amount1 = newToken.GetProperty<StringProperty>(PropertyNames.Amount1).Value;
       FontFamily ff = (FontFamily)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount2).Value;
       Amount2 = new FontFamily(ff.Name);
+      string errorPrefix = " You can not use Font-";
+      string errorSuffix = " . \n It does not support FontStyle-Regular.\n Changes Font-Arial";
+      if (!Amount2.IsStyleAvailable(FontStyle.Regular)) {
+        MessageBox.Show(errorPrefix + Amount2.Name + errorSuffix, "Font Error");
+        Amount2 = new FontFamily("Arial");
+      }
       Amount3 = newToken.GetProperty<Int32Property>(PropertyNames.Amount3).Value;
       Amount4 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount4).Value;
       Amount5 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount5).Value;
@@ -193,7 +199,7 @@ namespace SpiralTextEffect {
 
     private void Render(Surface dst, Surface src, Rectangle rect) {
       ColorBgra CurrentColorPrimary = EnvironmentParameters.PrimaryColor;
-      SolidBrush Brush_PC = new SolidBrush(Color.FromArgb(CurrentColorPrimary.A, CurrentColorPrimary.R, CurrentColorPrimary.G, CurrentColorPrimary.B));
+      using SolidBrush Brush_PC = new SolidBrush(Color.FromArgb(CurrentColorPrimary.A, CurrentColorPrimary.R, CurrentColorPrimary.G, CurrentColorPrimary.B));
 
       int width = dst.Bounds.Right;
       int height = dst.Bounds.Bottom;
@@ -204,9 +210,10 @@ namespace SpiralTextEffect {
       int x0 = (int)Math.Round(xcenter * width);
       int y0 = (int)Math.Round(ycenter * height);
 
-      Graphics Graphics = new RenderArgs(dst).Graphics;
+      using RenderArgs renderArgs = new RenderArgs(dst);
+      Graphics Graphics = renderArgs.Graphics;
       Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
-      Graphics.Clip = new Region(rect);
+      Graphics.SetClip(rect);
 
       int la = Amount1.Length;
       string[] charArrayText = new string[Amount11 * la];
@@ -214,12 +221,6 @@ namespace SpiralTextEffect {
       int symbolCount = 0;
       string Amount1array = "";
       int Amount6b = Amount6;
-      string errorPrefix = " You can not use Font-";
-      string errorSuffix = " . \n It does not support FontStyle-Regular.\n Changes Font-Arial";
-      if (!Amount2.IsStyleAvailable(FontStyle.Regular)) {
-        MessageBox.Show(errorPrefix + Amount2.Name + errorSuffix, "Font Error");
-        Amount2 = new FontFamily("Arial");
-      }
 
       for (int y = rect.Top; y < rect.Bottom; ++y) {
         for (int x = rect.Left; x < rect.Right; ++x) {
@@ -248,10 +249,11 @@ namespace SpiralTextEffect {
             newSize = Amount3 - (sizeStr - i) / (Amount3 - Amount6b);
           if (Amount6 == 0) newSize = Amount3;
           if (newSize <= 0) newSize = 1;
-          Font Font_H = new Font(Amount2, newSize);
-          if (Amount4 == false && Amount5 == true) Font_H = new Font(Amount2, newSize, FontStyle.Italic);
-          if (Amount4 == true && Amount5 == false) Font_H = new Font(Amount2, newSize, FontStyle.Bold);
-          if (Amount4 == true && Amount5 == true) Font_H = new Font(Amount2, newSize, FontStyle.Bold | FontStyle.Italic);
+          FontStyle style = FontStyle.Regular;
+          if (Amount4 == false && Amount5 == true) style = FontStyle.Italic;
+          if (Amount4 == true && Amount5 == false) style = FontStyle.Bold;
+          if (Amount4 == true && Amount5 == true) style = FontStyle.Bold | FontStyle.Italic;
+          using Font Font_H = new Font(Amount2, newSize, style);
           Size Size_H = TextRenderer.MeasureText(charArrayText[i], Font_H);
           if (Amount9) {
             if (i == 0)

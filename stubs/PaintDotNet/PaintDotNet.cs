@@ -69,7 +69,7 @@ namespace PaintDotNet {
     }
   }
 
-  public class RenderArgs {
+  public class RenderArgs : IDisposable {
     private Graphics graphics;
 
     public RenderArgs(Surface surface) {
@@ -78,6 +78,11 @@ namespace PaintDotNet {
 
     public Surface Surface { get; }
     public Graphics Graphics => graphics ??= Graphics.FromImage(Surface.CreateAliasedBitmap());
+
+    // Releases the Graphics; the bitmap here is the surface's own storage, so it stays.
+    public void Dispose() {
+      graphics?.Dispose();
+    }
   }
 
   public class ImageResource {
