@@ -41,21 +41,21 @@ namespace SpiralTextEffect {
       Amount15
     }
 
-    private string Amount1 = "";
-    private FontFamily Amount2 = new FontFamily("Arial");
-    private int Amount3 = 12;
-    private bool Amount4 = false;
-    private bool Amount5 = false;
-    private int Amount6 = 0;
-    private bool Amount7 = false;
-    private Pair<double, double> Amount8 = Pair.Create(0.0, 0.0);
-    private bool Amount9 = true;
-    private int Amount10 = 150;
-    private int Amount11 = 5;
-    private int Amount12 = 36;
-    private int Amount13 = 6;
-    private double Amount14 = 0.0;
-    private int Amount15 = 0;
+    private string text = "";
+    private FontFamily fontFamily = new FontFamily("Arial");
+    private int fontSize = 12;
+    private bool bold = false;
+    private bool italic = false;
+    private int shrinkFactor = 0;
+    private bool growWithDistance = false;
+    private Pair<double, double> center = Pair.Create(0.0, 0.0);
+    private bool clockwise = true;
+    private int radius = 150;
+    private int repetitions = 5;
+    private int density = 36;
+    private int lineSpacing = 6;
+    private double startAngle = 0.0;
+    private int fineOffset = 0;
 
     public SpiralTextEffectPlugin()
         : base(StaticName, StaticIcon, "Text Formations", EffectFlags.Configurable) {
@@ -94,10 +94,10 @@ namespace SpiralTextEffect {
 
       // Шрифт
       configUI.SetPropertyControlValue(PropertyNames.Amount2, ControlInfoPropertyNames.DisplayName, "Шрифт");
-      PropertyControlInfo Amount2PropertyControl = configUI.FindControlForPropertyName(PropertyNames.Amount2);
+      PropertyControlInfo fontFamilyControl = configUI.FindControlForPropertyName(PropertyNames.Amount2);
       FontFamily[] ff = new InstalledFontCollection().Families;
       foreach (FontFamily s in ff) {
-        Amount2PropertyControl.SetValueDisplayName(s, s.Name);
+        fontFamilyControl.SetValueDisplayName(s, s.Name);
       }
 
       // Размер
@@ -160,28 +160,28 @@ namespace SpiralTextEffect {
     }
 
     protected override void OnSetRenderInfo(PropertyBasedEffectConfigToken newToken, RenderArgs dstArgs, RenderArgs srcArgs) {
-      Amount1 = newToken.GetProperty<StringProperty>(PropertyNames.Amount1).Value;
+      text = newToken.GetProperty<StringProperty>(PropertyNames.Amount1).Value;
       FontFamily ff = (FontFamily)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount2).Value;
-      Amount2 = new FontFamily(ff.Name);
+      fontFamily = new FontFamily(ff.Name);
       string errorPrefix = " You can not use Font-";
       string errorSuffix = " . \n It does not support FontStyle-Regular.\n Changes Font-Arial";
-      if (!Amount2.IsStyleAvailable(FontStyle.Regular)) {
-        MessageBox.Show(errorPrefix + Amount2.Name + errorSuffix, "Font Error");
-        Amount2 = new FontFamily("Arial");
+      if (!fontFamily.IsStyleAvailable(FontStyle.Regular)) {
+        MessageBox.Show(errorPrefix + fontFamily.Name + errorSuffix, "Font Error");
+        fontFamily = new FontFamily("Arial");
       }
-      Amount3 = newToken.GetProperty<Int32Property>(PropertyNames.Amount3).Value;
-      Amount4 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount4).Value;
-      Amount5 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount5).Value;
-      Amount6 = newToken.GetProperty<Int32Property>(PropertyNames.Amount6).Value;
-      Amount7 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount7).Value;
-      Amount8 = newToken.GetProperty<DoubleVectorProperty>(PropertyNames.Amount8).Value;
-      Amount9 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount9).Value;
-      Amount10 = newToken.GetProperty<Int32Property>(PropertyNames.Amount10).Value;
-      Amount11 = newToken.GetProperty<Int32Property>(PropertyNames.Amount11).Value;
-      Amount12 = newToken.GetProperty<Int32Property>(PropertyNames.Amount12).Value;
-      Amount13 = newToken.GetProperty<Int32Property>(PropertyNames.Amount13).Value;
-      Amount14 = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount14).Value;
-      Amount15 = newToken.GetProperty<Int32Property>(PropertyNames.Amount15).Value;
+      fontSize = newToken.GetProperty<Int32Property>(PropertyNames.Amount3).Value;
+      bold = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount4).Value;
+      italic = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount5).Value;
+      shrinkFactor = newToken.GetProperty<Int32Property>(PropertyNames.Amount6).Value;
+      growWithDistance = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount7).Value;
+      center = newToken.GetProperty<DoubleVectorProperty>(PropertyNames.Amount8).Value;
+      clockwise = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount9).Value;
+      radius = newToken.GetProperty<Int32Property>(PropertyNames.Amount10).Value;
+      repetitions = newToken.GetProperty<Int32Property>(PropertyNames.Amount11).Value;
+      density = newToken.GetProperty<Int32Property>(PropertyNames.Amount12).Value;
+      lineSpacing = newToken.GetProperty<Int32Property>(PropertyNames.Amount13).Value;
+      startAngle = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount14).Value;
+      fineOffset = newToken.GetProperty<Int32Property>(PropertyNames.Amount15).Value;
       base.OnSetRenderInfo(newToken, dstArgs, srcArgs);
     }
 
@@ -204,8 +204,8 @@ namespace SpiralTextEffect {
       int width = dst.Bounds.Right;
       int height = dst.Bounds.Bottom;
 
-      double xcenter = (Amount8.First + 1d) / 2;
-      double ycenter = (Amount8.Second + 1d) / 2;
+      double xcenter = (center.First + 1d) / 2;
+      double ycenter = (center.Second + 1d) / 2;
 
       int x0 = (int)Math.Round(xcenter * width);
       int y0 = (int)Math.Round(ycenter * height);
@@ -215,12 +215,12 @@ namespace SpiralTextEffect {
       Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
       Graphics.SetClip(rect);
 
-      int la = Amount1.Length;
-      string[] charArrayText = new string[Amount11 * la];
+      int la = text.Length;
+      string[] charArrayText = new string[repetitions * la];
       int newSize = 0;
       int symbolCount = 0;
-      string Amount1array = "";
-      int Amount6b = Amount6;
+      string repeatedText = "";
+      int clampedShrinkFactor = shrinkFactor;
 
       for (int y = rect.Top; y < rect.Bottom; ++y) {
         for (int x = rect.Left; x < rect.Right; ++x) {
@@ -228,45 +228,45 @@ namespace SpiralTextEffect {
         }
       }
 
-      if (Amount1 != "") {
-        for (int i = 0; i < Amount11; ++i)
-          Amount1array = Amount1array + Amount1;
+      if (text != "") {
+        for (int i = 0; i < repetitions; ++i)
+          repeatedText = repeatedText + text;
 
-        int sizeStr = la * Amount11;
+        int sizeStr = la * repetitions;
         for (int i = 0; i < sizeStr; ++i)
-          charArrayText[i] = Amount1array.Substring(i, 1);
+          charArrayText[i] = repeatedText.Substring(i, 1);
 
         float rotateBegin = 360;
-        rotateBegin = (float)Amount14;
+        rotateBegin = (float)startAngle;
         float rotateAngle = 360;
-        rotateAngle /= Amount12;
+        rotateAngle /= density;
         Graphics.TranslateTransform(x0, y0);
         for (int i = 0; i < sizeStr; ++i) {
-          if (Amount6b >= Amount3) Amount6b = Amount3 - 1;
-          if (!Amount7)
-            newSize = Amount3 - i / (Amount3 - Amount6b);
+          if (clampedShrinkFactor >= fontSize) clampedShrinkFactor = fontSize - 1;
+          if (!growWithDistance)
+            newSize = fontSize - i / (fontSize - clampedShrinkFactor);
           else
-            newSize = Amount3 - (sizeStr - i) / (Amount3 - Amount6b);
-          if (Amount6 == 0) newSize = Amount3;
+            newSize = fontSize - (sizeStr - i) / (fontSize - clampedShrinkFactor);
+          if (shrinkFactor == 0) newSize = fontSize;
           if (newSize <= 0) newSize = 1;
           FontStyle style = FontStyle.Regular;
-          if (Amount4 == false && Amount5 == true) style = FontStyle.Italic;
-          if (Amount4 == true && Amount5 == false) style = FontStyle.Bold;
-          if (Amount4 == true && Amount5 == true) style = FontStyle.Bold | FontStyle.Italic;
-          using Font Font_H = new Font(Amount2, newSize, style);
+          if (bold == false && italic == true) style = FontStyle.Italic;
+          if (bold == true && italic == false) style = FontStyle.Bold;
+          if (bold == true && italic == true) style = FontStyle.Bold | FontStyle.Italic;
+          using Font Font_H = new Font(fontFamily, newSize, style);
           Size Size_H = TextRenderer.MeasureText(charArrayText[i], Font_H);
-          if (Amount9) {
+          if (clockwise) {
             if (i == 0)
               Graphics.RotateTransform(-rotateAngle + rotateBegin);
-            int s = i * Amount13 / 10;
+            int s = i * lineSpacing / 10;
             Graphics.RotateTransform(rotateAngle);
-            Graphics.DrawString(charArrayText[i], Font_H, Brush_PC, Amount15 - Size_H.Width / 2, -Size_H.Height / 2 - Amount10 + s);
-          } else if (Amount9 == false) {
+            Graphics.DrawString(charArrayText[i], Font_H, Brush_PC, fineOffset - Size_H.Width / 2, -Size_H.Height / 2 - radius + s);
+          } else if (clockwise == false) {
             if (i == 0)
               Graphics.RotateTransform(+rotateAngle - rotateBegin);
-            int n = i * Amount13 / 10;
+            int n = i * lineSpacing / 10;
             Graphics.RotateTransform(-rotateAngle);
-            Graphics.DrawString(charArrayText[i], Font_H, Brush_PC, Amount15 - Size_H.Width / 2, -Size_H.Height / 2 + Amount10 - n);
+            Graphics.DrawString(charArrayText[i], Font_H, Brush_PC, fineOffset - Size_H.Width / 2, -Size_H.Height / 2 + radius - n);
           }
         }
       }
