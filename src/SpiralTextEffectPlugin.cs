@@ -96,8 +96,8 @@ namespace SpiralTextEffect {
       configUI.SetPropertyControlValue(PropertyNames.Amount2, ControlInfoPropertyNames.DisplayName, "Шрифт");
       PropertyControlInfo fontFamilyControl = configUI.FindControlForPropertyName(PropertyNames.Amount2);
       FontFamily[] ff = new InstalledFontCollection().Families;
-      foreach (FontFamily s in ff) {
-        fontFamilyControl.SetValueDisplayName(s, s.Name);
+      foreach (FontFamily family in ff) {
+        fontFamilyControl.SetValueDisplayName(family, family.Name);
       }
 
       // Размер
@@ -199,7 +199,7 @@ namespace SpiralTextEffect {
 
     private void Render(Surface dst, Surface src, Rectangle rect) {
       ColorBgra CurrentColorPrimary = EnvironmentParameters.PrimaryColor;
-      using SolidBrush Brush_PC = new SolidBrush(Color.FromArgb(CurrentColorPrimary.A, CurrentColorPrimary.R, CurrentColorPrimary.G, CurrentColorPrimary.B));
+      using SolidBrush primaryBrush = new SolidBrush(Color.FromArgb(CurrentColorPrimary.A, CurrentColorPrimary.R, CurrentColorPrimary.G, CurrentColorPrimary.B));
 
       int width = dst.Bounds.Right;
       int height = dst.Bounds.Bottom;
@@ -211,12 +211,12 @@ namespace SpiralTextEffect {
       int y0 = (int)Math.Round(ycenter * height);
 
       using RenderArgs renderArgs = new RenderArgs(dst);
-      Graphics Graphics = renderArgs.Graphics;
-      Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
-      Graphics.SetClip(rect);
+      Graphics graphics = renderArgs.Graphics;
+      graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+      graphics.SetClip(rect);
 
-      int la = text.Length;
-      string[] charArrayText = new string[repetitions * la];
+      int textLength = text.Length;
+      string[] charArrayText = new string[repetitions * textLength];
       int newSize = 0;
       int symbolCount = 0;
       string repeatedText = "";
@@ -232,7 +232,7 @@ namespace SpiralTextEffect {
         for (int i = 0; i < repetitions; ++i)
           repeatedText = repeatedText + text;
 
-        int sizeStr = la * repetitions;
+        int sizeStr = textLength * repetitions;
         for (int i = 0; i < sizeStr; ++i)
           charArrayText[i] = repeatedText.Substring(i, 1);
 
@@ -240,7 +240,7 @@ namespace SpiralTextEffect {
         rotateBegin = (float)startAngle;
         float rotateAngle = 360;
         rotateAngle /= density;
-        Graphics.TranslateTransform(x0, y0);
+        graphics.TranslateTransform(x0, y0);
         for (int i = 0; i < sizeStr; ++i) {
           if (clampedShrinkFactor >= fontSize) clampedShrinkFactor = fontSize - 1;
           if (!growWithDistance)
@@ -253,20 +253,20 @@ namespace SpiralTextEffect {
           if (bold == false && italic == true) style = FontStyle.Italic;
           if (bold == true && italic == false) style = FontStyle.Bold;
           if (bold == true && italic == true) style = FontStyle.Bold | FontStyle.Italic;
-          using Font Font_H = new Font(fontFamily, newSize, style);
-          Size Size_H = TextRenderer.MeasureText(charArrayText[i], Font_H);
+          using Font charFont = new Font(fontFamily, newSize, style);
+          Size charSize = TextRenderer.MeasureText(charArrayText[i], charFont);
           if (clockwise) {
             if (i == 0)
-              Graphics.RotateTransform(-rotateAngle + rotateBegin);
-            int s = i * lineSpacing / 10;
-            Graphics.RotateTransform(rotateAngle);
-            Graphics.DrawString(charArrayText[i], Font_H, Brush_PC, fineOffset - Size_H.Width / 2, -Size_H.Height / 2 - radius + s);
+              graphics.RotateTransform(-rotateAngle + rotateBegin);
+            int shift = i * lineSpacing / 10;
+            graphics.RotateTransform(rotateAngle);
+            graphics.DrawString(charArrayText[i], charFont, primaryBrush, fineOffset - charSize.Width / 2, -charSize.Height / 2 - radius + shift);
           } else if (clockwise == false) {
             if (i == 0)
-              Graphics.RotateTransform(+rotateAngle - rotateBegin);
-            int n = i * lineSpacing / 10;
-            Graphics.RotateTransform(-rotateAngle);
-            Graphics.DrawString(charArrayText[i], Font_H, Brush_PC, fineOffset - Size_H.Width / 2, -Size_H.Height / 2 + radius - n);
+              graphics.RotateTransform(+rotateAngle - rotateBegin);
+            int shift = i * lineSpacing / 10;
+            graphics.RotateTransform(-rotateAngle);
+            graphics.DrawString(charArrayText[i], charFont, primaryBrush, fineOffset - charSize.Width / 2, -charSize.Height / 2 + radius - shift);
           }
         }
       }
