@@ -66,7 +66,7 @@ namespace SpiralTextEffect {
 
       props.Add(new StringProperty(PropertyNames.Amount1, "", 512));
       FontFamily[] ff = new InstalledFontCollection().Families;
-      props.Add(new StaticListChoiceProperty(PropertyNames.Amount2, (object[])ff, 0, false));
+      props.Add(new StaticListChoiceProperty(PropertyNames.Amount2, ff, 0, false));
       props.Add(new Int32Property(PropertyNames.Amount3, 12, 8, 288));
       props.Add(new BooleanProperty(PropertyNames.Amount4, false));
       props.Add(new BooleanProperty(PropertyNames.Amount5, false));
@@ -212,13 +212,12 @@ namespace SpiralTextEffect {
 
       using RenderArgs renderArgs = new RenderArgs(dst);
       Graphics graphics = renderArgs.Graphics;
-      graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+      graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
       graphics.SetClip(rect);
 
       int textLength = text.Length;
       string[] charArrayText = new string[repetitions * textLength];
       int newSize = 0;
-      int symbolCount = 0;
       string repeatedText = "";
       int clampedShrinkFactor = shrinkFactor;
 
@@ -236,8 +235,7 @@ namespace SpiralTextEffect {
         for (int i = 0; i < sizeStr; ++i)
           charArrayText[i] = repeatedText.Substring(i, 1);
 
-        float rotateBegin = 360;
-        rotateBegin = (float)startAngle;
+        float rotateBegin = (float)startAngle;
         float rotateAngle = 360;
         rotateAngle /= density;
         graphics.TranslateTransform(x0, y0);
@@ -261,7 +259,7 @@ namespace SpiralTextEffect {
             int shift = i * lineSpacing / 10;
             graphics.RotateTransform(rotateAngle);
             graphics.DrawString(charArrayText[i], charFont, primaryBrush, fineOffset - charSize.Width / 2, -charSize.Height / 2 - radius + shift);
-          } else if (clockwise == false) {
+          } else {
             if (i == 0)
               graphics.RotateTransform(+rotateAngle - rotateBegin);
             int shift = i * lineSpacing / 10;
