@@ -239,6 +239,10 @@ namespace SpiralTextEffect {
         float rotateAngle = 360;
         rotateAngle /= density;
         graphics.TranslateTransform(x0, y0);
+        FontStyle style = FontStyle.Regular;
+        if (bold == false && italic == true) style = FontStyle.Italic;
+        if (bold == true && italic == false) style = FontStyle.Bold;
+        if (bold == true && italic == true) style = FontStyle.Bold | FontStyle.Italic;
         for (int i = 0; i < sizeStr; ++i) {
           if (clampedShrinkFactor >= fontSize) clampedShrinkFactor = fontSize - 1;
           if (!growWithDistance)
@@ -247,10 +251,6 @@ namespace SpiralTextEffect {
             newSize = fontSize - (sizeStr - i) / (fontSize - clampedShrinkFactor);
           if (shrinkFactor == 0) newSize = fontSize;
           if (newSize <= 0) newSize = 1;
-          FontStyle style = FontStyle.Regular;
-          if (bold == false && italic == true) style = FontStyle.Italic;
-          if (bold == true && italic == false) style = FontStyle.Bold;
-          if (bold == true && italic == true) style = FontStyle.Bold | FontStyle.Italic;
           using Font charFont = new Font(fontFamily, newSize, style);
           Size charSize = TextRenderer.MeasureText(charArrayText[i], charFont);
           if (clockwise) {
